@@ -1,4 +1,5 @@
 using CustomerFirmwareUpdater;
+using LocalizeT;
 using System;
 using BLECustomerFWUNew.Properties;
 using System.Diagnostics;

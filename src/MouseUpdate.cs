@@ -12,6 +12,7 @@ using Windows.Devices.Enumeration;
 using Windows.Devices.Bluetooth.GenericAttributeProfile;
 using Windows.Security.Cryptography;
 using CustomerFirmwareUpdater;
+using LocalizeT;
 
 namespace BLECustomerFWUNew
 {
@@ -1340,6 +1341,94 @@ namespace BLECustomerFWUNew
 
 		}
 
+
+        /// <summary>
+        /// Reads each answer of the DFU control point (60, the request's opcode, the result, then
+        /// its values, little-endian) and starts the worker for the next step: select, create,
+        /// send with checksum, execute, for each init packet object and then each firmware object.
+        /// An error result, or a checksum that differs from what was sent, goes to MouseFail.
+        /// </summary>
+        private void DfuctlCharacteristic_ValueChanged(GattCharacteristic sender, GattValueChangedEventArgs args)
+        {
+            CLocalize cl = CLocalize.getInstance();
+            System.Threading.Thread.CurrentThread.CurrentUICulture = cl.getCulture();
+            timersendsuccessnoresponse.Enabled = false;
+            timersendsuccessnoresponse.Stop();
+            byte[] rsp;
+            CryptographicBuffer.CopyToByteArray(args.CharacteristicValue, out rsp);
+            if (rsp.Length < 3 || rsp[0] != 0x60 || rsp[2] != 0x01)
+            {
+                MouseFail();
+                return;
+            }
+            bool initpkt = curState == eState.STATE_SEL_INITPKT;
+            long len = initpkt ? Common.GetInitPKTLen() : Common.GetFWLen();
+            uint max = initpkt ? initpktmax : fwdatamax;
+            switch (rsp[1])
+            {
+                case 0x06:
+                    // Select: the largest object, and the offset and CRC the device holds.
+                    max = BitConverter.ToUInt32(rsp, 3);
+                    offset = BitConverter.ToUInt32(rsp, 7);
+                    SelCRC32 = BitConverter.ToUInt32(rsp, 11);
+                    curpktno = 0;
+                    if (initpkt)
+                    {
+                        initpktmax = max;
+                        initpkttotal = (int)((len + max - 1) / max);
+                        backgroundWorkerCreate.RunWorkerAsync();
+                    }
+                    else
+                    {
+                        fwdatamax = max;
+                        fwdatatotal = (int)((len + max - 1) / max);
+                        backgroundWorkerCreateFWdata.RunWorkerAsync();
+                    }
+                    break;
+                case 0x01:
+                    // Create: the object's bytes follow, then the checksum request.
+                    int objlen = (int)Math.Min(max, len - curpktno * (long)max);
+                    if (initpkt)
+                        backgroundWorkerinitpktdatasend.RunWorkerAsync(objlen);
+                    else
+                        backgroundWorkerfwdatasend.RunWorkerAsync(objlen);
+                    break;
+                case 0x03:
+                    // Checksum: offset and CRC of all bytes of this type the device received.
+                    offset = BitConverter.ToUInt32(rsp, 3);
+                    uint crc = BitConverter.ToUInt32(rsp, 7);
+                    if (offset != Math.Min(curpktno * (long)max, len) || crc != (initpkt ? initpktcrc : Fwdatacrc).CRC)
+                    {
+                        MouseFail();
+                        return;
+                    }
+                    backgroundWorkerexcutecmd.RunWorkerAsync();
+                    break;
+                case 0x04:
+                    // Execute: the next object, the firmware after the init packet, or, after the
+                    // last firmware object, the restarted device is asked its version.
+                    if (curpktno < (initpkt ? initpkttotal : fwdatatotal))
+                    {
+                        if (initpkt)
+                            backgroundWorkerCreate.RunWorkerAsync();
+                        else
+                            backgroundWorkerCreateFWdata.RunWorkerAsync();
+                    }
+                    else if (initpkt)
+                    {
+                        backgroundWorkerSelFWdata.RunWorkerAsync();
+                    }
+                    else
+                    {
+                        backgroundWorkerCheckVer.RunWorkerAsync();
+                    }
+                    break;
+            }
+        }
+
+        private void MouseUpdate_FormClosed(object sender, FormClosedEventArgs e)
+        {
+        }
 
 		/// <summary>
 		/// The next stage starts only when the send worker reports 0.
