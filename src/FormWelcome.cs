@@ -377,7 +377,7 @@ namespace BLECustomerFWUNew
             // label hidden earlier would stay hidden after Bluetooth comes on.
             if (this.bton)
             {
-                if (this.supportble)
+                if (!this.supportble)
                 {
                     MessageBox.Show(this, BLECustomerFWUNew.Resx.ResourceStr.UsePCwithBTv4);
                     return;

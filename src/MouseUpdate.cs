@@ -496,9 +496,9 @@ namespace BLECustomerFWUNew
             if (curpktno == initpkttotal - 1)
             {
 
-                // The last packet carries the remainder of the init packet length. For example,
-                // 300 bytes with initpktmax 256 gives 44 for the last packet.
-                curpktlen = (int)(Common.GetInitPKTLen() % (long)initpktmax);
+                // The last packet carries what is left of the init packet. For example, 300 bytes
+                // with initpktmax 256 gives 44 for the last packet, and 512 bytes gives 256.
+                curpktlen = (int)(Common.GetInitPKTLen() - curpktno * (long)initpktmax);
 
             }
             else
@@ -731,9 +731,9 @@ namespace BLECustomerFWUNew
             if (curpktno == fwdatatotal - 1)
             {
 
-                // This is the same remainder rule as for the init packet, applied to the firmware
-                // length and fwdatamax.
-                curpktlen = (int)(Common.GetFWLen() % (long)fwdatamax);
+                // This is the same rule as for the init packet, applied to the firmware length and
+                // fwdatamax.
+                curpktlen = (int)(Common.GetFWLen() - curpktno * (long)fwdatamax);
 
             }
             else
