@@ -107,16 +107,21 @@ namespace BLECustomerFWUNew
         }
 
         /// <summary>
+        /// The program's folder.
+        /// </summary>
+        internal static readonly string appfolder = Path.GetDirectoryName(typeof(Common).Assembly.Location);
+
+        /// <summary>
         /// The init packet and the firmware image: the MouseDFUName2 pair in the program's folder.
         /// </summary>
         public static string strinitpktname
         {
-            get { return AppDomain.CurrentDomain.BaseDirectory + updateInfo.MouseDFUName2 + ".dat"; }
+            get { return Path.Combine(appfolder, updateInfo.MouseDFUName2 + ".dat"); }
         }
 
         public static string strfwname
         {
-            get { return AppDomain.CurrentDomain.BaseDirectory + updateInfo.MouseDFUName2 + ".bin"; }
+            get { return Path.Combine(appfolder, updateInfo.MouseDFUName2 + ".bin"); }
         }
 
         public static string GetFWFileName(bool initpkt)

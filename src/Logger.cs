@@ -15,7 +15,7 @@ namespace BLECustomerFWUNew
     {
         static readonly Logger instance = new Logger();
 
-        readonly string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "BLECustomerFWUNew.log");
+        readonly string path = Path.Combine(Common.appfolder, "BLECustomerFWUNew.log");
 
         public static Logger getInstance()
         {
