@@ -1,3 +1,4 @@
+using System;
 using System.Windows.Forms;
 
 namespace BLECustomerFWUNew
@@ -12,6 +13,22 @@ namespace BLECustomerFWUNew
         protected override bool ShowFocusCues
         {
             get { return ShowFocusRect && Focused; }
+        }
+
+        /// <summary>
+        /// Mono's LinkLabel keeps the index of its focused link when the pages give it a new
+        /// LinkArea, and then fails on that index when the focus leaves, after LostFocus was
+        /// raised: no link is left to unfocus then.
+        /// </summary>
+        protected override void OnLostFocus(EventArgs e)
+        {
+            try
+            {
+                base.OnLostFocus(e);
+            }
+            catch (IndexOutOfRangeException)
+            {
+            }
         }
     }
 }

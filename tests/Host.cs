@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
@@ -18,7 +19,13 @@ namespace BLECustomerFWUNew.Tests
 
         internal readonly string Dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "blefwu-" + Guid.NewGuid().ToString("N"))).FullName;
 
-        Thread ui;
+        /// <summary>
+        /// All runs share one UI thread, as the program has one: Mono posts the workers'
+        /// completions to the first thread that showed a form.
+        /// </summary>
+        static readonly BlockingCollection<Action> runs = StartUIThread();
+
+        readonly ManualResetEventSlim ended = new ManualResetEventSlim();
 
         internal string State
         {
@@ -67,19 +74,40 @@ namespace BLECustomerFWUNew.Tests
             Run(() => Application.Run(page()));
         }
 
-        void Run(Action body)
+        static BlockingCollection<Action> StartUIThread()
         {
-            ui = new Thread(() => body()) { IsBackground = true };
+            var queue = new BlockingCollection<Action>();
+            Thread ui = new Thread(() =>
+            {
+                foreach (Action run in queue.GetConsumingEnumerable())
+                    run();
+            }) { IsBackground = true };
             ui.SetApartmentState(ApartmentState.STA);
             ui.Start();
+            return queue;
+        }
+
+        void Run(Action body)
+        {
+            runs.Add(() =>
+            {
+                try
+                {
+                    body();
+                }
+                finally
+                {
+                    ended.Set();
+                }
+            });
         }
 
         /// <summary>
-        /// Whether the UI thread, i.e. the program, has ended.
+        /// Whether the run, i.e. the program, has ended.
         /// </summary>
         internal bool Ended(int ms = 10000)
         {
-            return ui.Join(ms);
+            return ended.Wait(ms);
         }
 
         internal static T Wait<T>(Func<T> probe, int ms = 30000)
@@ -90,7 +118,7 @@ namespace BLECustomerFWUNew.Tests
                 if (!Equals(value, default(T)))
                     return value;
             }
-            throw new TimeoutException("not reached: " + probe.Method.Name);
+            throw new TimeoutException("not reached: " + probe.Method.Name + " open: " + string.Join(",", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + f.Visible)));
         }
 
         /// <summary>
@@ -158,10 +186,15 @@ namespace BLECustomerFWUNew.Tests
                 {
                 }
             }
-            ui?.Join(10000);
+            ended.Wait(10000);
+            // A page's search for the update-mode device polls until it connects: end it here,
+            // so that it does not connect to the next test's device.
+            Common.dfuconn = true;
+            Thread.Sleep(300);
             Common.Service?.Dispose();
             Common.DfuService?.Dispose();
             Common.Service = Common.DfuService = null;
+            Common.wrCharacteristic = Common.rdCharacteristic = Common.dfuctlCharacteristic = Common.dfupktCharacteristic = null;
             Common.ResotreSleep();
         }
     }
