@@ -25,7 +25,7 @@ namespace BLECustomerFWUNew.Tests
         /// </summary>
         static readonly BlockingCollection<Action> runs = StartUIThread();
 
-        readonly ManualResetEventSlim ended = new ManualResetEventSlim();
+        readonly ManualResetEventSlim ended = new ManualResetEventSlim(true);
 
         internal string State
         {
@@ -87,8 +87,23 @@ namespace BLECustomerFWUNew.Tests
             return queue;
         }
 
+        /// <summary>
+        /// Runs this on the UI thread, between two runs of the program.
+        /// </summary>
+        internal static T OnUI<T>(Func<T> get)
+        {
+            T value = default(T);
+            using (var done = new ManualResetEventSlim())
+            {
+                runs.Add(() => { value = get(); done.Set(); });
+                done.Wait();
+            }
+            return value;
+        }
+
         void Run(Action body)
         {
+            ended.Reset();
             runs.Add(() =>
             {
                 try
