@@ -22,9 +22,7 @@ namespace BLECustomerFWUNew
         /// </summary>
         internal static void Run(NameValueCollection settings)
         {
-            Common.updateInfo = new UpdateInfo(settings);
-            Common.NewFWVer = settings["NewFWVer"];
-            Common.fordummy = bool.Parse(settings["ForDummy"]);
+            ReadSettings(settings);
             CLocalize.getInstance();
             DeviceInterface device = new DeviceInterface();
             Common.NextPage = PageIndex.WelcomePage;
@@ -32,6 +30,13 @@ namespace BLECustomerFWUNew
             {
                 Application.Run(CreatePage(Common.NextPage, device));
             }
+        }
+
+        internal static void ReadSettings(NameValueCollection settings)
+        {
+            Common.updateInfo = new UpdateInfo(settings);
+            Common.NewFWVer = settings["NewFWVer"];
+            Common.fordummy = bool.Parse(settings["ForDummy"]);
         }
 
         internal static Form CreatePage(PageIndex page, DeviceInterface device)

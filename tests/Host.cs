@@ -10,8 +10,8 @@ using System.Windows.Forms;
 namespace BLECustomerFWUNew.Tests
 {
     /// <summary>
-    /// One run of the program, or one page of it, on a UI thread of its own, against a stand-in
-    /// state file of its own.
+    /// One run of the program, or one page of it, on the UI thread that all runs share, against a
+    /// stand-in state file of its own.
     /// </summary>
     sealed class Host : IDisposable
     {
@@ -69,8 +69,7 @@ namespace BLECustomerFWUNew.Tests
         /// </summary>
         internal void Show(NameValueCollection settings, Func<Form> page)
         {
-            Common.updateInfo = new UpdateInfo(settings);
-            Common.NewFWVer = settings["NewFWVer"];
+            Program.ReadSettings(settings);
             Run(() => Application.Run(page()));
         }
 

@@ -17,14 +17,16 @@ namespace BLECustomerFWUNew.Tests
     public class JobTests
     {
         /// <summary>
-        /// Welcome Next, then the connect page's Next once it has found the device.
+        /// Welcome Next, then the connect page's Next once it has found the device (and done what
+        /// the test does there).
         /// </summary>
-        internal static AddDfuMS ToAddDfuMS(Host host, string dock = "0094", string mouse = "0095", string firmware = "OrochiV2")
+        internal static AddDfuMS ToAddDfuMS(Host host, string dock = "0094", string mouse = "0095", string firmware = "OrochiV2", Action found = null)
         {
             host.Start(Settings(dock, mouse, firmware));
             Click(Page<FormWelcome>(), "buttonNext");
             ConectAtherisMS connect = Page<ConectAtherisMS>();
             Wait(() => Enabled(connect, "buttonNext"));
+            found?.Invoke();
             Click(connect, "buttonNext");
             return Page<AddDfuMS>();
         }

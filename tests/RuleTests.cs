@@ -108,13 +108,7 @@ namespace BLECustomerFWUNew.Tests
         {
             using (Host host = new Host("pid=009B"))
             {
-                host.Start(Settings("009A", "009B"));
-                Click(Page<FormWelcome>(), "buttonNext");
-                ConectAtherisMS connect = Page<ConectAtherisMS>();
-                Wait(() => Enabled(connect, "buttonNext"));
-                Common.SetDFUMac(0);
-                Click(connect, "buttonNext");
-                AddDfuMS page = Page<AddDfuMS>();
+                AddDfuMS page = JobTests.ToAddDfuMS(host, "009A", "009B", found: () => Common.SetDFUMac(0));
                 Wait(() => Enabled(page, "buttonNext"));
                 Assert.Equal(0xC1A2B3C4D5E7UL, Common.GetDFUMac());
                 Assert.Equal("dfu", host.Get("mode"));
@@ -177,7 +171,7 @@ namespace BLECustomerFWUNew.Tests
         {
             using (Host host = new Host())
             {
-                Common.updateInfo = new UpdateInfo(Settings());
+                Program.ReadSettings(Settings());
                 Common.MousePass = true;
                 Common.updateInfo.SetCurMouseFWVer("1.02.00");
                 var pages = new[]
