@@ -1428,6 +1428,11 @@ namespace BLECustomerFWUNew
 
         private void MouseUpdate_FormClosed(object sender, FormClosedEventArgs e)
         {
+            // A closed page no longer answers the device.
+            if (Common.dfuctlCharacteristic != null)
+                Common.dfuctlCharacteristic.ValueChanged -= DfuctlCharacteristic_ValueChanged;
+            if (Common.rdCharacteristic != null)
+                Common.rdCharacteristic.ValueChanged -= RdCharacteristic_ValueChanged;
         }
 
 		/// <summary>

@@ -102,13 +102,23 @@ namespace Windows.Devices.Bluetooth.GenericAttributeProfile
 
         public Task<GattCommunicationStatus> WriteValueAsync(IBuffer value, GattWriteOption writeOption)
         {
-            return Task.FromResult(Simulator.Write(this, ((ByteBuffer)value).Bytes));
+            return Later(() => Simulator.Write(this, ((ByteBuffer)value).Bytes));
         }
 
         public Task<GattCommunicationStatus> WriteClientCharacteristicConfigurationDescriptorAsync(
             GattClientCharacteristicConfigurationDescriptorValue clientCharacteristicConfigurationDescriptorValue)
         {
-            return Task.FromResult(Simulator.WriteCccd(this, clientCharacteristicConfigurationDescriptorValue));
+            return Later(() => Simulator.WriteCccd(this, clientCharacteristicConfigurationDescriptorValue));
+        }
+
+        // A write completes later on a thread-pool thread, as over the air; one that can't reach the
+        // device answers Unreachable only after the link's timeout.
+        private static async Task<GattCommunicationStatus> Later(Func<GattCommunicationStatus> write)
+        {
+            GattCommunicationStatus status = await Task.Run(write);
+            if (status == GattCommunicationStatus.Unreachable)
+                await Task.Delay(1000);
+            return status;
         }
     }
 }

@@ -39,12 +39,25 @@ namespace BLECustomerFWUNew.Tests
         {
             string state = File.ReadAllText(Path.Combine(Stubs, "example.state"));
             foreach (string value in values)
-                state = Regex.Replace(state, "(?m)^" + value.Split('=')[0] + "=.*$", value);
+                state = With(state, value);
             File.WriteAllText(State, state);
             Environment.SetEnvironmentVariable("BLESTUB_STATE", State);
             string path = Environment.GetEnvironmentVariable("PATH");
             if (!path.StartsWith(Stubs))
                 Environment.SetEnvironmentVariable("PATH", Stubs + ":" + path);
+        }
+
+        static string With(string state, string value)
+        {
+            return Regex.Replace(state, "(?m)^" + value.Split('=')[0] + "=.*$", value);
+        }
+
+        /// <summary>
+        /// Changes a value of the state file while the program runs, e.g. "radio=off".
+        /// </summary>
+        internal void Set(string value)
+        {
+            File.WriteAllText(State, With(File.ReadAllText(State), value));
         }
 
         internal static NameValueCollection Settings(string dock = "0094", string mouse = "0095", string firmware = "OrochiV2")

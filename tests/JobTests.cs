@@ -17,12 +17,20 @@ namespace BLECustomerFWUNew.Tests
     public class JobTests
     {
         /// <summary>
-        /// Welcome Next, then the connect page's Next once it has found the device (and done what
-        /// the test does there).
+        /// The start, then FromWelcome.
         /// </summary>
         internal static AddDfuMS ToAddDfuMS(Host host, string dock = "0094", string mouse = "0095", string firmware = "OrochiV2", Action found = null)
         {
             host.Start(Settings(dock, mouse, firmware));
+            return FromWelcome(found);
+        }
+
+        /// <summary>
+        /// Welcome Next, then the connect page's Next once it has found the device (and done what
+        /// the test does there).
+        /// </summary>
+        internal static AddDfuMS FromWelcome(Action found = null)
+        {
             Click(Page<FormWelcome>(), "buttonNext");
             ConectAtherisMS connect = Page<ConectAtherisMS>();
             Wait(() => Enabled(connect, "buttonNext"));
@@ -151,6 +159,39 @@ namespace BLECustomerFWUNew.Tests
                 Assert.Equal(ResourceStr.updatesuccessful, Text(page, "labelUpdateSucess"));
                 Click(page, "buttonUpdate");
                 Assert.Equal(ResourceStr.OrochiV2mouse, Text(Page<FormSummary>(), "labeldev1"));
+            }
+        }
+
+        [Fact]
+        public void StartAgainUpdatesTheDeviceASecondTime()
+        {
+            using (Host host = new Host())
+            {
+                Click(Update(ToAddDfuMS(host)), "buttonUpdate");
+                host.Set("version=1.02.00");
+                Click(Page<FormSummary>(), "myButtonstartagain");
+                Click(Update(FromWelcome()), "buttonUpdate");
+                Assert.Equal(ResourceStr.OrochiV2mouse, Text(Page<FormSummary>(), "labeldev1"));
+                Assert.Equal("1.03.00", host.Get("version"));
+                Assert.Equal("normal", host.Get("mode"));
+            }
+        }
+
+        [Fact]
+        public void DeviceLostDuringTheUpdateEndsInTheFailBoxAndRetryConnectsItAgain()
+        {
+            using (Host host = new Host())
+            {
+                AddDfuMS adddfu = ToAddDfuMS(host);
+                Wait(() => Enabled(adddfu, "buttonNext"));
+                Click(adddfu, "buttonNext");
+                Click(Page<MouseUpdate>(), "buttonUpdate");
+                host.Set("radio=off");
+                Form box = Wait(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm"));
+                host.Set("radio=on");
+                box.Invoke((Action)(() => box.DialogResult = DialogResult.Retry));
+                Update(Page<AddDfuMS>());
+                Assert.Equal("1.03.00", host.Get("version"));
             }
         }
 
