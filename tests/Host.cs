@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
@@ -149,11 +150,17 @@ namespace BLECustomerFWUNew.Tests
         }
 
         /// <summary>
+        /// Mono's flag that a form has raised Shown: it makes a form visible first and may run
+        /// queued calls before Shown, where no user's click could come.
+        /// </summary>
+        static readonly FieldInfo shown = typeof(Form).GetField("shown_raised", BindingFlags.NonPublic | BindingFlags.Instance);
+
+        /// <summary>
         /// The page of that type once it is shown.
         /// </summary>
         internal static T Page<T>() where T : Form
         {
-            return Wait(() => Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible));
+            return Wait(() => Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && (shown == null || (bool)shown.GetValue(f))));
         }
 
         internal static C Ctl<C>(Form page, string name) where C : Control

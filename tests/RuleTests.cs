@@ -91,8 +91,8 @@ namespace BLECustomerFWUNew.Tests
             using (Host host = new Host("version=1.03.00"))
             {
                 AddDfuMS page = JobTests.ToAddDfuMS(host);
-                Wait(() => Text(page, "labelPromptMessage") == ResourceStr.noneedupdate);
-                Assert.Equal(ResourceStr.noupdaterequired, Text(page, "labelnewver"));
+                Wait(() => Text(page, "labelnewver") == ResourceStr.noupdaterequired);
+                Assert.Equal(ResourceStr.noneedupdate, Text(page, "labelPromptMessage"));
                 Assert.Equal(ResourceStr.mousever + "1.03.00", Text(page, "labeltargetver"));
                 Assert.Equal("normal", host.Get("mode"));
                 Assert.False(Enabled(page, "buttonNext"));
