@@ -185,8 +185,12 @@ namespace BLECustomerFWUNew.Tests
             return On(ctrl, () => ctrl.Enabled);
         }
 
+        /// <summary>
+        /// Clicks the button once it is enabled, as a user would.
+        /// </summary>
         internal static void Click(Form page, string button)
         {
+            Wait(() => Enabled(page, button));
             Button b = Ctl<Button>(page, button);
             page.Invoke((Action)b.PerformClick);
         }

@@ -50,15 +50,14 @@ namespace BLECustomerFWUNew.Tests
 
         /// <summary>
         /// From AddDfuMS once the update-mode device is connected, Update, until the page offers
-        /// Next.
+        /// Next (enabled just before the device is marked as passed).
         /// </summary>
         internal static MouseUpdate Update(AddDfuMS adddfu)
         {
-            Wait(() => Enabled(adddfu, "buttonNext"));
             Click(adddfu, "buttonNext");
             MouseUpdate page = Page<MouseUpdate>();
             Click(page, "buttonUpdate");
-            Wait(() => Text(page, "buttonUpdate") == ResourceStr.next);
+            Wait(() => Common.MousePass && Text(page, "buttonUpdate") == ResourceStr.next);
             return page;
         }
 
@@ -183,7 +182,6 @@ namespace BLECustomerFWUNew.Tests
             using (Host host = new Host())
             {
                 AddDfuMS adddfu = ToAddDfuMS(host);
-                Wait(() => Enabled(adddfu, "buttonNext"));
                 Click(adddfu, "buttonNext");
                 Click(Page<MouseUpdate>(), "buttonUpdate");
                 host.Set("radio=off");
