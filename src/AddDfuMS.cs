@@ -208,10 +208,9 @@ namespace BLECustomerFWUNew
                         // "1.05.03".
                         fwver = string.Format("{0:D}.{1:D2}.{2:D2}", input[0], input[1], input[2]);
                         Common.updateInfo.SetCurMouseFWVer(fwver);
-                        // The comparison is on the text, not on numbers. The zero padding keeps
-                        // minor and patch in order, e.g. "1.05.03" sorts before "1.10.00". A
-                        // negative result means the device is older than the bundled firmware.
-                        int ret = string.Compare(fwver, Common.GetNewFWVer(fwver));
+                        // The comparison is on the numbers, so "9.00.00" sorts before "10.00.00".
+                        // A negative result means the device is older than the bundled firmware.
+                        int ret = new Version(fwver).CompareTo(new Version(Common.GetNewFWVer(fwver)));
                         // The comparison result is stored so that the Next handler can later
                         // choose between the update page (negative) and the summary page.
                         Common.updateInfo.SetMouseSameVer(ret);
@@ -415,14 +414,14 @@ namespace BLECustomerFWUNew
 
 
         /// <summary>
-        /// Polls every 100 ms for a service with the update-mode GUID. It stops only when
-        /// Common.dfuconn is true, so the loop runs until the device shows up. Because the handler
-        /// is async void, the worker reports completion at its first await while this loop keeps
-        /// running.
+        /// Polls every 100 ms for a service with the update-mode GUID. It stops when
+        /// Common.dfuconn is true or the page is closed, so the loop runs until the device shows
+        /// up or the user leaves. Because the handler is async void, the worker reports completion
+        /// at its first await while this loop keeps running.
         /// </summary>
         private async void backgroundWorkerCheckconnectdfu_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
         {
-            while (true)
+            while (!IsDisposed)
             {
                 try
                 {
@@ -707,7 +706,7 @@ namespace BLECustomerFWUNew
                         // After a failed write the service is reopened. The device is found again
                         // by VID and PID, and the update-mode address is re-derived as the device
                         // address plus one, following the same rule as the GET_MIDCODE reply.
-                        Common.Service.Dispose();
+                        Common.Service?.Dispose();
                         Common.Service = null;
                         Common.wrCharacteristic = null;
                         Common.rdCharacteristic = null;
@@ -747,6 +746,7 @@ namespace BLECustomerFWUNew
                                                     if (con1.Count > 0)
                                                     {
                                                         Common.rdCharacteristic = con1[0];
+                                                        Common.rdCharacteristic.ValueChanged += RdCharacteristic_ValueChanged;
                                                     }
                                                 }
                                             }

@@ -220,10 +220,10 @@ namespace BLECustomerFWUNew
                 this.rtbenterpairingmode.ForeColor = Color.White;
                 this.rtbenterpairingmode.Text = string.Format(ResourceStr.enterpairingmousemode, ResourceStr.twosidebuttons, "DPI Button");
                 this.rtbenterpairingmode.SelectionStart = this.rtbenterpairingmode.Text.IndexOf(ResourceStr.twosidebuttons);
-                this.rtbenterpairingmode.SelectionLength = ResourceStr.button12.Length;
+                this.rtbenterpairingmode.SelectionLength = ResourceStr.twosidebuttons.Length;
                 this.rtbenterpairingmode.SelectionFont = new Font(rtbenterpairingmode.Font, FontStyle.Bold);
                 this.rtbenterpairingmode.SelectionStart = this.rtbenterpairingmode.Text.IndexOf("DPI Button");
-                this.rtbenterpairingmode.SelectionLength = ResourceStr.twoDPIbuttons1.Length;
+                this.rtbenterpairingmode.SelectionLength = "DPI Button".Length;
                 this.rtbenterpairingmode.SelectionFont = new Font(rtbenterpairingmode.Font, FontStyle.Bold);
                 this.rtbselectdevice.Visible = true;
                 this.rtbselectdevice.ForeColor = Color.White;
@@ -380,12 +380,12 @@ namespace BLECustomerFWUNew
         /// <summary>
         /// Polls every 100 ms for a GATT service matching Common.razerserviceguid whose id contains
         /// the mouse PID, and only stops once notifications are on and the start command was
-        /// written. With no match it loops forever, and because the handler is async void the
-        /// worker reports completion at the first await.
+        /// written, or once the page is closed. With no match it loops until then, and because the
+        /// handler is async void the worker reports completion at the first await.
         /// </summary>
         async private void backgroundWorkerCheckMSconn_DoWork(object sender, DoWorkEventArgs e)
         {
-            while (true)
+            while (!IsDisposed)
             {
                 // Cleared each pass so the break further down only fires after a device in this
                 // pass got as far as the start command.

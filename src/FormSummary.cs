@@ -269,6 +269,7 @@ namespace BLECustomerFWUNew
                     // executable, not a document or a URL.
                     pr.StartInfo.UseShellExecute = false;
                     pr.Start();
+                    pr.Dispose();
                 }
                 Common.OpenAnne();
             }
@@ -314,6 +315,7 @@ namespace BLECustomerFWUNew
                 if (regkey != null)
                 {
                     synapsepath = regkey.GetValue(registryName, "").ToString();
+                    regkey.Close();
                 }
                 return synapsepath;
             }

@@ -34,8 +34,8 @@ namespace BLECustomerFWUNew
             this.backgroundWorkerCreateFWdata = new System.ComponentModel.BackgroundWorker();
             this.backgroundWorkerfwdatasend = new System.ComponentModel.BackgroundWorker();
             this.backgroundWorkerCheckVer = new System.ComponentModel.BackgroundWorker();
-            this.timersendsuccessnoresponse = new System.Windows.Forms.Timer(this.components);
-            this.timerCheckVer = new System.Windows.Forms.Timer(this.components);
+            this.timersendsuccessnoresponse = new System.Timers.Timer();
+            this.timerCheckVer = new System.Timers.Timer();
             this.progressBarupdate = new global::CustomProgressBar.CustomProgressBar();
             this.rtbNotereset = new TransparentRichTextBox();
             this.buttonUpdate = new CustomerFirmwareUpdater.MyButton();
@@ -197,14 +197,19 @@ namespace BLECustomerFWUNew
             this.backgroundWorkerCheckVer.DoWork += new System.ComponentModel.DoWorkEventHandler(this.backgroundWorkerCheckVer_DoWork);
             // 
             // timersendsuccessnoresponse
+            // Started on worker threads, the timers tick on this form's thread.
             // 
+            this.components.Add(this.timersendsuccessnoresponse);
             this.timersendsuccessnoresponse.Interval = 10000;
-            this.timersendsuccessnoresponse.Tick += new System.EventHandler(this.timersendsuccessnoresponse_Tick);
+            this.timersendsuccessnoresponse.SynchronizingObject = this;
+            this.timersendsuccessnoresponse.Elapsed += new System.Timers.ElapsedEventHandler(this.timersendsuccessnoresponse_Tick);
             // 
             // timerCheckVer
             // 
+            this.components.Add(this.timerCheckVer);
             this.timerCheckVer.Interval = 5000;
-            this.timerCheckVer.Tick += new System.EventHandler(this.timerCheckVer_Tick);
+            this.timerCheckVer.SynchronizingObject = this;
+            this.timerCheckVer.Elapsed += new System.Timers.ElapsedEventHandler(this.timerCheckVer_Tick);
             // 
             // progressBarupdate
             // 
@@ -351,8 +356,8 @@ namespace BLECustomerFWUNew
         private System.ComponentModel.BackgroundWorker backgroundWorkerCreateFWdata;
         private System.ComponentModel.BackgroundWorker backgroundWorkerfwdatasend;
         private System.ComponentModel.BackgroundWorker backgroundWorkerCheckVer;
-        private System.Windows.Forms.Timer timersendsuccessnoresponse;
-        private System.Windows.Forms.Timer timerCheckVer;
+        private System.Timers.Timer timersendsuccessnoresponse;
+        private System.Timers.Timer timerCheckVer;
         private global::CustomProgressBar.CustomProgressBar progressBarupdate;
         private TransparentRichTextBox rtbNotereset;
     }

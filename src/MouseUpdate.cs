@@ -53,8 +53,8 @@ namespace BLECustomerFWUNew
        private void EnableMyButton(MyButton ctrl, bool enable, Image img)
        {
            
-           // When called from a worker thread, the call is marshalled to the UI thread and the
-           // image is applied too. On the UI thread, only Enabled is set.
+           // When called from a worker thread, the call is marshalled to the UI thread. The image
+           // is applied on either thread.
            if (ctrl.InvokeRequired)
            {
 
@@ -65,7 +65,7 @@ namespace BLECustomerFWUNew
            else
            {
                ctrl.Enabled = enable;
-               
+               ctrl.BackgroundImage = img;
            }
 
        }
@@ -563,7 +563,7 @@ namespace BLECustomerFWUNew
 
                 // The file is sent in pieces of at most 20 bytes. A short read happens only at the
                 // end of the requested range or of the file.
-                readlen = fwfilere.Read(arrByteValue, 0, 20);
+                readlen = fwfilere.Read(arrByteValue, 0, Math.Min(20, byte_to_be_read - progress));
                 if (readlen < 20)
                 {
                     // A short piece is copied into an array of exactly readlen bytes so that the
@@ -597,6 +597,7 @@ namespace BLECustomerFWUNew
 
                 if (status != GattCommunicationStatus.Success)
                 {
+                    fwfilere.Close();
                     MouseFail();
                     return;
                 }
@@ -841,6 +842,7 @@ namespace BLECustomerFWUNew
 
                if(status != GattCommunicationStatus.Success)
                {
+                   fwfilere.Close();
                    MouseFail();
                    return;
                }
@@ -1031,7 +1033,7 @@ namespace BLECustomerFWUNew
 					statusCCCD = await Common.dfuctlCharacteristic.WriteClientCharacteristicConfigurationDescriptorAsync(GattClientCharacteristicConfigurationDescriptorValue.Notify);
 
 				// The transfer restarts from packet 0 only if notifications were turned back on.
-				// Otherwise nothing restarts, and the timer stays stopped.
+				// Otherwise, as when the device can't be reached, it is a failure for MouseFail.
 				if (statusCCCD == GattCommunicationStatus.Success)
 				{
 					curpktno = 0;
@@ -1041,10 +1043,14 @@ namespace BLECustomerFWUNew
 					if(!backgroundWorkerSelInitPKT.IsBusy)
 						backgroundWorkerSelInitPKT.RunWorkerAsync();  
 				}
+				else
+				{
+					MouseFail();
+				}
 				}
 				catch(Exception ex)
 				{
-					
+					MouseFail();
 				}
 			}
 			else
@@ -1112,7 +1118,7 @@ namespace BLECustomerFWUNew
                             // A failed version write is treated as a stale service. The service is
                             // dropped and the device is found again by its service UUID, and the
                             // outer loop retries the write.
-                            Common.Service.Dispose();
+                            Common.Service?.Dispose();
                             Common.Service = null;
                             Common.wrCharacteristic = null;
                             Common.rdCharacteristic = null;
@@ -1149,7 +1155,10 @@ namespace BLECustomerFWUNew
 
                                                 var RCharacteristic = Common.Service.GetCharacteristics(Common.razerrdCharacteristicguid);
                                                 if (RCharacteristic.Count > 0)
+                                                {
                                                     Common.rdCharacteristic = RCharacteristic[0];
+                                                    Common.rdCharacteristic.ValueChanged += RdCharacteristic_ValueChanged;
+                                                }
                                             }
                                             catch (Exception)
                                             {
@@ -1207,9 +1216,8 @@ namespace BLECustomerFWUNew
 
 						Common.updateInfo.SetCurMouseFWVer(fwver);
 
-						// The versions are compared as text, not as numbers. This matches numeric
-						// order only while both strings have the same field widths.
-						int issame = string.Compare(fwver, Common.GetNewFWVer(Common.updateInfo.GetCurMouseFWVer()));
+						// The versions are compared as numbers, whatever their field widths.
+						int issame = new Version(fwver).CompareTo(new Version(Common.GetNewFWVer(Common.updateInfo.GetCurMouseFWVer())));
 						Common.updateInfo.SetMouseSameVer(issame);
 						if (issame < 0) //the current fw is lower than new fw
 						{

@@ -225,9 +225,8 @@ namespace BLECustomerFWUNew.Tests
                 }
             }
             ended.Wait(10000);
-            // A page's search for the update-mode device polls until it connects: end it here,
-            // so that it does not connect to the next test's device.
-            Common.dfuconn = true;
+            // A closed page's search for a device may still be in its last pass: let it end, so
+            // that it does not connect to the next test's device.
             Thread.Sleep(300);
             Common.Service?.Dispose();
             Common.DfuService?.Dispose();

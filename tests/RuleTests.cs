@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using BLECustomerFWUNew.Resx;
 using Windows.Devices.Bluetooth.GenericAttributeProfile;
@@ -112,6 +113,90 @@ namespace BLECustomerFWUNew.Tests
                 Wait(() => Enabled(page, "buttonNext"));
                 Assert.Equal(0xC1A2B3C4D5E7UL, Common.GetDFUMac());
                 Assert.Equal("dfu", host.Get("mode"));
+            }
+        }
+
+        /// <summary>
+        /// A first version request that fails reopens the device's service; the reply comes on
+        /// the new one.
+        /// </summary>
+        [Fact]
+        public void AddDfuMSReadsTheVersionThroughAReopenedService()
+        {
+            using (Host host = new Host())
+            {
+                AddDfuMS page = JobTests.ToAddDfuMS(host, found: () => Common.Service.Dispose());
+                Wait(() => Text(page, "labelCurFWver") == ResourceStr.mousever + "1.02.00");
+            }
+        }
+
+        /// <summary>
+        /// Skip ends the page's search: a device that shows up afterwards is not connected.
+        /// </summary>
+        [Fact]
+        public void SkippedConnectPageStopsSearchingForTheDevice()
+        {
+            using (Host host = new Host("pid=0000"))
+            {
+                host.Start(Settings());
+                Click(Page<FormWelcome>(), "buttonNext");
+                Click(Page<ConectAtherisMS>(), "buttonCancel");
+                Page<FormSummary>();
+                host.Set("pid=0095");
+                Thread.Sleep(2500);
+                Assert.Null(Common.Service);
+            }
+        }
+
+        /// <summary>
+        /// A search left running by a skipped AddDfuMS would take the update-mode device from the
+        /// next run's page.
+        /// </summary>
+        [Fact]
+        public void StartAgainUpdatesTheDeviceAfterAddDfuMSWasSkippedBeforeItsDeviceShowed()
+        {
+            using (Host host = new Host())
+            {
+                AddDfuMS page = JobTests.ToAddDfuMS(host, found: () => Common.SetDFUMac(0));
+                Wait(() => host.Get("mode") == "dfu");
+                Click(page, "buttonCancel");
+                host.Set("mode=normal");
+                Click(Page<FormSummary>(), "myButtonstartagain");
+                JobTests.Update(JobTests.FromWelcome());
+                Assert.Equal("1.03.00", host.Get("version"));
+            }
+        }
+
+        /// <summary>
+        /// A control request that the device takes and leaves unanswered: 10 s later the
+        /// transfer starts again and ends, or, with the device gone by then, the fail box.
+        /// </summary>
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void UnansweredDfuRequestRestartsTheTransferOrEndsInTheFailBox(bool gone)
+        {
+            using (Host host = new Host())
+            {
+                Click(JobTests.ToAddDfuMS(host), "buttonNext");
+                MouseUpdate page = Page<MouseUpdate>();
+                Click(page, "buttonUpdate");
+                var bar = Ctl<CustomProgressBar.CustomProgressBar>(page, "progressBarupdate");
+                Wait(() => On(bar, () => bar.Value) > 0);
+                Common.dfuctlCharacteristic.WriteClientCharacteristicConfigurationDescriptorAsync(GattClientCharacteristicConfigurationDescriptorValue.None).Wait();
+                object timer = typeof(MouseUpdate).GetField("timersendsuccessnoresponse", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(page);
+                Thread.Sleep(100);
+                Wait(() => (bool)timer.GetType().GetProperty("Enabled").GetValue(timer));
+                if (!gone)
+                {
+                    Wait(() => Common.MousePass, 60000);
+                    Assert.Equal("1.03.00", host.Get("version"));
+                    return;
+                }
+                Common.DfuService.Dispose();
+                Form box = Wait(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm"));
+                box.Invoke((Action)(() => box.DialogResult = DialogResult.Cancel));
+                Wait(() => Text(page, "labelUpdateInfor") == ResourceStr.updatefail);
             }
         }
 
