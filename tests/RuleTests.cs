@@ -169,34 +169,44 @@ namespace BLECustomerFWUNew.Tests
 
         /// <summary>
         /// A control request that the device takes and leaves unanswered: 10 s later the
-        /// transfer starts again and ends, or, with the device gone by then, the fail box.
+        /// transfer starts again and ends, or, with the device gone by then and no retry left,
+        /// the fail box.
         /// </summary>
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
         public void UnansweredDfuRequestRestartsTheTransferOrEndsInTheFailBox(bool gone)
         {
-            using (Host host = new Host())
+            int retries = Common.MSUnReach;
+            try
             {
-                Click(JobTests.ToAddDfuMS(host), "buttonNext");
-                MouseUpdate page = Page<MouseUpdate>();
-                Click(page, "buttonUpdate");
-                var bar = Ctl<CustomProgressBar.CustomProgressBar>(page, "progressBarupdate");
-                Wait(() => On(bar, () => bar.Value) > 0);
-                Common.dfuctlCharacteristic.WriteClientCharacteristicConfigurationDescriptorAsync(GattClientCharacteristicConfigurationDescriptorValue.None).Wait();
-                object timer = typeof(MouseUpdate).GetField("timersendsuccessnoresponse", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(page);
-                Thread.Sleep(100);
-                Wait(() => (bool)timer.GetType().GetProperty("Enabled").GetValue(timer));
-                if (!gone)
+                using (Host host = new Host())
                 {
-                    Wait(() => Common.MousePass, 60000);
-                    Assert.Equal("1.03.00", host.Get("version"));
-                    return;
+                    Click(JobTests.ToAddDfuMS(host), "buttonNext");
+                    MouseUpdate page = Page<MouseUpdate>();
+                    Click(page, "buttonUpdate");
+                    var bar = Ctl<CustomProgressBar.CustomProgressBar>(page, "progressBarupdate");
+                    Wait(() => On(bar, () => bar.Value) > 0);
+                    Common.dfuctlCharacteristic.WriteClientCharacteristicConfigurationDescriptorAsync(GattClientCharacteristicConfigurationDescriptorValue.None).Wait();
+                    object timer = typeof(MouseUpdate).GetField("timersendsuccessnoresponse", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(page);
+                    Thread.Sleep(100);
+                    Wait(() => (bool)timer.GetType().GetProperty("Enabled").GetValue(timer));
+                    if (!gone)
+                    {
+                        Wait(() => Common.MousePass, 60000);
+                        Assert.Equal("1.03.00", host.Get("version"));
+                        return;
+                    }
+                    Common.MSUnReach = 0;
+                    Common.DfuService.Dispose();
+                    Form box = Wait(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm"));
+                    box.Invoke((Action)(() => box.DialogResult = DialogResult.Cancel));
+                    Wait(() => Text(page, "labelUpdateInfor") == ResourceStr.updatefail);
                 }
-                Common.DfuService.Dispose();
-                Form box = Wait(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm"));
-                box.Invoke((Action)(() => box.DialogResult = DialogResult.Cancel));
-                Wait(() => Text(page, "labelUpdateInfor") == ResourceStr.updatefail);
+            }
+            finally
+            {
+                Common.MSUnReach = retries;
             }
         }
 
