@@ -30,6 +30,16 @@ namespace BLECustomerFWUNew.Tests
         }
 
         /// <summary>
+        /// Cancel in the fail box leaves the page on "update failed".
+        /// </summary>
+        static void CancelFailBox(MouseUpdate page)
+        {
+            Form box = Wait(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm"));
+            box.Invoke((Action)(() => box.DialogResult = DialogResult.Cancel));
+            Wait(() => Text(page, "labelUpdateInfor") == ResourceStr.updatefail);
+        }
+
+        /// <summary>
         /// An error result, or a checksum that differs from what was sent, fails the update: with
         /// no retry left, the fail box; its Cancel leaves the page on "update failed".
         /// </summary>
@@ -50,9 +60,7 @@ namespace BLECustomerFWUNew.Tests
                     writer.WriteBytes(answer);
                     var handler = typeof(MouseUpdate).GetMethod("DfuctlCharacteristic_ValueChanged", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
                     page.BeginInvoke((Action)(() => handler.Invoke(page, new object[] { null, new GattValueChangedEventArgs(writer.DetachBuffer()) })));
-                    Form box = Wait(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm"));
-                    box.Invoke((Action)(() => box.DialogResult = DialogResult.Cancel));
-                    Wait(() => Text(page, "labelUpdateInfor") == ResourceStr.updatefail);
+                    CancelFailBox(page);
                     Assert.True(Enabled(page, "buttonCancel"));
                 }
             }
@@ -188,9 +196,11 @@ namespace BLECustomerFWUNew.Tests
                     var bar = Ctl<CustomProgressBar.CustomProgressBar>(page, "progressBarupdate");
                     Wait(() => On(bar, () => bar.Value) > 0);
                     Common.dfuctlCharacteristic.WriteClientCharacteristicConfigurationDescriptorAsync(GattClientCharacteristicConfigurationDescriptorValue.None).Wait();
-                    object timer = typeof(MouseUpdate).GetField("timersendsuccessnoresponse", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(page);
+                    var timer = (System.Timers.Timer)typeof(MouseUpdate).GetField("timersendsuccessnoresponse", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(page);
+                    // Answers already on their way arrive first; then the timer waits for one
+                    // that won't come.
                     Thread.Sleep(100);
-                    Wait(() => (bool)timer.GetType().GetProperty("Enabled").GetValue(timer));
+                    Wait(() => timer.Enabled);
                     if (!gone)
                     {
                         Wait(() => Common.MousePass, 60000);
@@ -199,9 +209,7 @@ namespace BLECustomerFWUNew.Tests
                     }
                     Common.MSUnReach = 0;
                     Common.DfuService.Dispose();
-                    Form box = Wait(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm"));
-                    box.Invoke((Action)(() => box.DialogResult = DialogResult.Cancel));
-                    Wait(() => Text(page, "labelUpdateInfor") == ResourceStr.updatefail);
+                    CancelFailBox(page);
                 }
             }
             finally
