@@ -51,8 +51,8 @@ namespace BLECustomerFWUNew
             this.labelHeader.Size = new System.Drawing.Size(356, 24);
             this.labelHeader.TabIndex = 4;
             this.labelHeader.Text = "IXTELIN TURRET FIRMWARE UPDATER";
-            this.labelHeader.MouseDown += new System.Windows.Forms.MouseEventHandler(this.labeltargetver_MouseDown);
-            this.labelHeader.MouseMove += new System.Windows.Forms.MouseEventHandler(this.labeltargetver_MouseMove);
+            this.labelHeader.MouseDown += new System.Windows.Forms.MouseEventHandler(this.ConectAtherisMS_MouseDown);
+            this.labelHeader.MouseMove += new System.Windows.Forms.MouseEventHandler(this.ConectAtherisMS_MouseMove);
             // 
             // labelswitchtobt
             // 
@@ -65,8 +65,8 @@ namespace BLECustomerFWUNew
             this.labelswitchtobt.TabIndex = 5;
             this.labelswitchtobt.Text = "label1";
             this.labelswitchtobt.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
-            this.labelswitchtobt.MouseDown += new System.Windows.Forms.MouseEventHandler(this.labeltargetver_MouseDown);
-            this.labelswitchtobt.MouseMove += new System.Windows.Forms.MouseEventHandler(this.labeltargetver_MouseMove);
+            this.labelswitchtobt.MouseDown += new System.Windows.Forms.MouseEventHandler(this.ConectAtherisMS_MouseDown);
+            this.labelswitchtobt.MouseMove += new System.Windows.Forms.MouseEventHandler(this.ConectAtherisMS_MouseMove);
             // 
             // labelPairAtheris
             // 
@@ -79,8 +79,8 @@ namespace BLECustomerFWUNew
             this.labelPairAtheris.TabIndex = 7;
             this.labelPairAtheris.Text = "label1";
             this.labelPairAtheris.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
-            this.labelPairAtheris.MouseDown += new System.Windows.Forms.MouseEventHandler(this.labeltargetver_MouseDown);
-            this.labelPairAtheris.MouseMove += new System.Windows.Forms.MouseEventHandler(this.labeltargetver_MouseMove);
+            this.labelPairAtheris.MouseDown += new System.Windows.Forms.MouseEventHandler(this.ConectAtherisMS_MouseDown);
+            this.labelPairAtheris.MouseMove += new System.Windows.Forms.MouseEventHandler(this.ConectAtherisMS_MouseMove);
             // 
             // backgroundWorkerCheckMSconn
             // 
@@ -142,8 +142,8 @@ namespace BLECustomerFWUNew
             this.linkLabelopenbtsetting.Text = "linkLabel1";
             this.linkLabelopenbtsetting.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
             this.linkLabelopenbtsetting.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.linkLabelopenbtsetting_LinkClicked);
-            this.linkLabelopenbtsetting.MouseDown += new System.Windows.Forms.MouseEventHandler(this.labeltargetver_MouseDown);
-            this.linkLabelopenbtsetting.MouseMove += new System.Windows.Forms.MouseEventHandler(this.labeltargetver_MouseMove);
+            this.linkLabelopenbtsetting.MouseDown += new System.Windows.Forms.MouseEventHandler(this.ConectAtherisMS_MouseDown);
+            this.linkLabelopenbtsetting.MouseMove += new System.Windows.Forms.MouseEventHandler(this.ConectAtherisMS_MouseMove);
             // 
             // buttonNext
             // 
@@ -174,7 +174,7 @@ namespace BLECustomerFWUNew
             this.buttonNext.MouseDown += new System.Windows.Forms.MouseEventHandler(this.buttonNext_MouseDown);
             this.buttonNext.MouseEnter += new System.EventHandler(this.buttonUpdate_MouseEnter);
             this.buttonNext.MouseLeave += new System.EventHandler(this.buttonUpdate_MouseLeave);
-            this.buttonNext.MouseMove += new System.Windows.Forms.MouseEventHandler(this.labeltargetver_MouseMove);
+            this.buttonNext.MouseMove += new System.Windows.Forms.MouseEventHandler(this.ConectAtherisMS_MouseMove);
             // 
             // buttonCancel
             // 
@@ -203,7 +203,7 @@ namespace BLECustomerFWUNew
             this.buttonCancel.MouseDown += new System.Windows.Forms.MouseEventHandler(this.buttonCancel_MouseDown);
             this.buttonCancel.MouseEnter += new System.EventHandler(this.buttonCancel_MouseEnter);
             this.buttonCancel.MouseLeave += new System.EventHandler(this.buttonCancel_MouseLeave);
-            this.buttonCancel.MouseMove += new System.Windows.Forms.MouseEventHandler(this.labeltargetver_MouseMove);
+            this.buttonCancel.MouseMove += new System.Windows.Forms.MouseEventHandler(this.ConectAtherisMS_MouseMove);
             // 
             // ConectAtherisMS
             // 
@@ -228,10 +228,10 @@ namespace BLECustomerFWUNew
             this.Name = "ConectAtherisMS";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.ConectAtherisMS_FormClosed);
-            this.Load += new System.EventHandler(this.ConectDFUMS_Load);
+            this.Load += new System.EventHandler(this.ConectAtherisMS_Load);
             this.Shown += new System.EventHandler(this.ConectAtherisMS_Shown);
-            this.MouseDown += new System.Windows.Forms.MouseEventHandler(this.labeltargetver_MouseDown);
-            this.MouseMove += new System.Windows.Forms.MouseEventHandler(this.labeltargetver_MouseMove);
+            this.MouseDown += new System.Windows.Forms.MouseEventHandler(this.ConectAtherisMS_MouseDown);
+            this.MouseMove += new System.Windows.Forms.MouseEventHandler(this.ConectAtherisMS_MouseMove);
             this.ResumeLayout(false);
             this.PerformLayout();
 

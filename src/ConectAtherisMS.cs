@@ -64,7 +64,7 @@ namespace BLECustomerFWUNew
         /// Sets up the per-model text, layout and background by dock PID, then starts the
         /// connection poll; Next stays disabled until the poll finds the device.
         /// </summary>
-        private void ConectDFUMS_Load(object sender, EventArgs e)
+        private void ConectAtherisMS_Load(object sender, EventArgs e)
         {
             DoubleBuffered = true;
             SetStyle(ControlStyles.UserPaint, true);
@@ -346,13 +346,13 @@ namespace BLECustomerFWUNew
         /// Shared by the labels, buttons and form so dragging any of them moves the borderless
         /// window; stores the press point in the sender's coordinates.
         /// </summary>
-        private void labeltargetver_MouseDown(object sender, MouseEventArgs e)
+        private void ConectAtherisMS_MouseDown(object sender, MouseEventArgs e)
         {
             Trace.WriteLine(string.Format("MouseDown at: {0},{1}.", e.X, e.Y));
             lastPoint = new Point(e.X, e.Y);
         }
 
-        private void labeltargetver_MouseMove(object sender, MouseEventArgs e)
+        private void ConectAtherisMS_MouseMove(object sender, MouseEventArgs e)
         {
             if (e.Button == MouseButtons.Left)
             {
@@ -551,13 +551,13 @@ namespace BLECustomerFWUNew
 
         private void buttonCancel_MouseDown(object sender, MouseEventArgs e)
         {
-            labeltargetver_MouseDown(sender, e);
+            ConectAtherisMS_MouseDown(sender, e);
             this.buttonCancel.BackgroundImage = Properties.Resources.button_cancel_clicked;
         }
 
         private void buttonNext_MouseDown(object sender, MouseEventArgs e)
         {
-            labeltargetver_MouseDown(sender, e);
+            ConectAtherisMS_MouseDown(sender, e);
             this.buttonNext.BackgroundImage = Properties.Resources.button_update_click;
         }
 

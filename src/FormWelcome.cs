@@ -77,7 +77,7 @@ namespace BLECustomerFWUNew
         /// Bluetooth checks that follow can then overwrite the notes and the Next button state, so
         /// this order matters.
         /// </summary>
-        private void Form1_Load(object sender, EventArgs e)
+        private void FormWelcome_Load(object sender, EventArgs e)
         {
             this.DoubleBuffered = true;
             SetStyle(ControlStyles.UserPaint, true);
@@ -424,7 +424,7 @@ namespace BLECustomerFWUNew
             this.buttonCancel.Location = new System.Drawing.Point(this.buttonNext.Location.X - Common.wspacebutton - this.buttonCancel.Width, this.buttonNext.Location.Y);
         }
 
-        private void buttonStart_MouseDown(object sender, MouseEventArgs e)
+        private void FormWelcome_MouseDown(object sender, MouseEventArgs e)
         {
             Trace.WriteLine(string.Format("MouseDown at: {0},{1}.", e.X, e.Y));
             this.lastPoint = new System.Drawing.Point(e.X, e.Y);
@@ -434,7 +434,7 @@ namespace BLECustomerFWUNew
         /// Dragging any label, button or the form itself with the left button moves the borderless
         /// window. The offset is measured from the point saved on MouseDown.
         /// </summary>
-        private void buttonStart_MouseMove(object sender, MouseEventArgs e)
+        private void FormWelcome_MouseMove(object sender, MouseEventArgs e)
         {
             if (e.Button == MouseButtons.Left)
             {
@@ -570,19 +570,19 @@ namespace BLECustomerFWUNew
 
         private void buttonCancel_MouseDown(object sender, MouseEventArgs e)
         {
-            this.buttonStart_MouseDown(sender, e);
+            this.FormWelcome_MouseDown(sender, e);
             buttonCancel.BackgroundImage = BLECustomerFWUNew.Properties.Resources.button_cancel_clicked;
         }
 
         private void buttonNext_MouseDown(object sender, MouseEventArgs e)
         {
-            this.buttonStart_MouseDown(sender, e);
+            this.FormWelcome_MouseDown(sender, e);
             buttonNext.BackgroundImage = BLECustomerFWUNew.Properties.Resources.button_update_click;
         }
 
         private void buttonNext_MouseMove(object sender, MouseEventArgs e)
         {
-            this.buttonStart_MouseMove(sender, e);
+            this.FormWelcome_MouseMove(sender, e);
         }
 
         private void myButton1_Click(object sender, EventArgs e)
@@ -626,8 +626,8 @@ namespace BLECustomerFWUNew
             labelNote4.Size = new System.Drawing.Size(681, 20);
             labelNote4.TabIndex = 28;
             labelNote4.Text = "label1";
-            this.labelNote4.MouseDown += new System.Windows.Forms.MouseEventHandler(this.buttonStart_MouseDown);
-            this.labelNote4.MouseMove += new System.Windows.Forms.MouseEventHandler(this.buttonStart_MouseMove);
+            this.labelNote4.MouseDown += new System.Windows.Forms.MouseEventHandler(this.FormWelcome_MouseDown);
+            this.labelNote4.MouseMove += new System.Windows.Forms.MouseEventHandler(this.FormWelcome_MouseMove);
             // 
             // labelNote3
             // 
@@ -638,8 +638,8 @@ namespace BLECustomerFWUNew
             labelNote3.Size = new System.Drawing.Size(681, 20);
             labelNote3.TabIndex = 27;
             labelNote3.Text = "label1";
-            this.labelNote3.MouseDown += new System.Windows.Forms.MouseEventHandler(this.buttonStart_MouseDown);
-            this.labelNote3.MouseMove += new System.Windows.Forms.MouseEventHandler(this.buttonStart_MouseMove);
+            this.labelNote3.MouseDown += new System.Windows.Forms.MouseEventHandler(this.FormWelcome_MouseDown);
+            this.labelNote3.MouseMove += new System.Windows.Forms.MouseEventHandler(this.FormWelcome_MouseMove);
             // 
             // labelNote2
             // 
@@ -650,8 +650,8 @@ namespace BLECustomerFWUNew
             labelNote2.Size = new System.Drawing.Size(681, 20);
             labelNote2.TabIndex = 26;
             labelNote2.Text = "label1";
-            this.labelNote2.MouseDown += new System.Windows.Forms.MouseEventHandler(this.buttonStart_MouseDown);
-            this.labelNote2.MouseMove += new System.Windows.Forms.MouseEventHandler(this.buttonStart_MouseMove);
+            this.labelNote2.MouseDown += new System.Windows.Forms.MouseEventHandler(this.FormWelcome_MouseDown);
+            this.labelNote2.MouseMove += new System.Windows.Forms.MouseEventHandler(this.FormWelcome_MouseMove);
             // 
             // labelPleaseNote
             // 
@@ -662,8 +662,8 @@ namespace BLECustomerFWUNew
             labelPleaseNote.Size = new System.Drawing.Size(681, 20);
             labelPleaseNote.TabIndex = 25;
             labelPleaseNote.Text = "label1";
-            this.labelPleaseNote.MouseDown += new System.Windows.Forms.MouseEventHandler(this.buttonStart_MouseDown);
-            this.labelPleaseNote.MouseMove += new System.Windows.Forms.MouseEventHandler(this.buttonStart_MouseMove);
+            this.labelPleaseNote.MouseDown += new System.Windows.Forms.MouseEventHandler(this.FormWelcome_MouseDown);
+            this.labelPleaseNote.MouseMove += new System.Windows.Forms.MouseEventHandler(this.FormWelcome_MouseMove);
             // 
             // labelWelcomeMSG1
             // 
@@ -674,8 +674,8 @@ namespace BLECustomerFWUNew
             labelWelcomeMSG1.Size = new System.Drawing.Size(681, 20);
             labelWelcomeMSG1.TabIndex = 23;
             labelWelcomeMSG1.Text = "label1";
-            this.labelWelcomeMSG1.MouseDown += new System.Windows.Forms.MouseEventHandler(this.buttonStart_MouseDown);
-            this.labelWelcomeMSG1.MouseMove += new System.Windows.Forms.MouseEventHandler(this.buttonStart_MouseMove);
+            this.labelWelcomeMSG1.MouseDown += new System.Windows.Forms.MouseEventHandler(this.FormWelcome_MouseDown);
+            this.labelWelcomeMSG1.MouseMove += new System.Windows.Forms.MouseEventHandler(this.FormWelcome_MouseMove);
             // 
             // labelHeader
             // 
@@ -688,8 +688,8 @@ namespace BLECustomerFWUNew
             labelHeader.Size = new System.Drawing.Size(356, 24);
             labelHeader.TabIndex = 22;
             labelHeader.Text = "IXTELIN TURRET FIRMWARE UPDATER";
-            this.labelHeader.MouseDown += new System.Windows.Forms.MouseEventHandler(this.buttonStart_MouseDown);
-            this.labelHeader.MouseMove += new System.Windows.Forms.MouseEventHandler(this.buttonStart_MouseMove);
+            this.labelHeader.MouseDown += new System.Windows.Forms.MouseEventHandler(this.FormWelcome_MouseDown);
+            this.labelHeader.MouseMove += new System.Windows.Forms.MouseEventHandler(this.FormWelcome_MouseMove);
             // 
             // backgroundWorkerCheckBT
             // 
@@ -725,7 +725,7 @@ namespace BLECustomerFWUNew
             buttonCancel.MouseDown += buttonCancel_MouseDown;
             buttonCancel.MouseEnter += buttonCancel_MouseEnter;
             buttonCancel.MouseLeave += buttonCancel_MouseLeave;
-            buttonCancel.MouseMove += buttonStart_MouseMove;
+            buttonCancel.MouseMove += FormWelcome_MouseMove;
             // 
             // buttonNext
             // 
@@ -769,8 +769,8 @@ namespace BLECustomerFWUNew
             linkLabelNote1.TabStop = true;
             linkLabelNote1.Text = "linkLabel1";
             linkLabelNote1.LinkClicked += new LinkLabelLinkClickedEventHandler(linkLabelNote1_LinkClicked);
-            this.linkLabelNote1.MouseDown += new System.Windows.Forms.MouseEventHandler(this.buttonStart_MouseDown);
-            this.linkLabelNote1.MouseMove += new System.Windows.Forms.MouseEventHandler(this.buttonStart_MouseMove);
+            this.linkLabelNote1.MouseDown += new System.Windows.Forms.MouseEventHandler(this.FormWelcome_MouseDown);
+            this.linkLabelNote1.MouseMove += new System.Windows.Forms.MouseEventHandler(this.FormWelcome_MouseMove);
             // 
             // FormWelcome
             // 
@@ -796,10 +796,10 @@ namespace BLECustomerFWUNew
             StartPosition = FormStartPosition.CenterScreen;
             Text = "FormWelcome";
             FormClosed += FormWelcome_FormClosed;
-            Load += Form1_Load;
+            Load += FormWelcome_Load;
             Shown += FormWelcome_Shown;
-            this.MouseDown += new System.Windows.Forms.MouseEventHandler(this.buttonStart_MouseDown);
-            this.MouseMove += new System.Windows.Forms.MouseEventHandler(this.buttonStart_MouseMove);
+            this.MouseDown += new System.Windows.Forms.MouseEventHandler(this.FormWelcome_MouseDown);
+            this.MouseMove += new System.Windows.Forms.MouseEventHandler(this.FormWelcome_MouseMove);
             ResumeLayout(false);
             PerformLayout();
 
