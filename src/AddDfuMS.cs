@@ -72,12 +72,10 @@ namespace BLECustomerFWUNew
                 // Each bold span is found by searching the formatted text. If a localized string
                 // does not contain the searched phrase, IndexOf returns -1 and setting the
                 // selection fails.
-                int index1 = rtbremovemouse.Text.IndexOf(Resx.ResourceStr.bldiscoverysetting);
-                rtbremovemouse.SelectionStart = index1;
+                rtbremovemouse.SelectionStart = rtbremovemouse.Text.IndexOf(Resx.ResourceStr.bldiscoverysetting);
                 rtbremovemouse.SelectionLength = Resx.ResourceStr.bldiscoverysetting.Length;
                 rtbremovemouse.SelectionFont = new Font(rtbremovemouse.Font, FontStyle.Bold);
-                int index2 = rtbremovemouse.Text.IndexOf(Resx.ResourceStr.advanced);
-                rtbremovemouse.SelectionStart = index2;
+                rtbremovemouse.SelectionStart = rtbremovemouse.Text.IndexOf(Resx.ResourceStr.advanced);
                 rtbremovemouse.SelectionLength = Resx.ResourceStr.advanced.Length;
                 rtbremovemouse.SelectionFont = new Font(rtbremovemouse.Font, FontStyle.Bold);
                 linkLabelBT.Text = Resx.ResourceStr.btsettinganddevices;
@@ -85,14 +83,12 @@ namespace BLECustomerFWUNew
                 linkLabelBT.LinkArea = new LinkArea(index, Resx.ResourceStr.btsettinganddevicesstr.Length);
                 rtb_AddDFU.Visible = true;
                 rtb_AddDFU.ForeColor = Color.White;
-                rtb_AddDFU.Text = string.Format(Resx.ResourceStr.adddfu, Common.updateInfo.MouseDFUNam);
-                int index3 = rtb_AddDFU.Text.IndexOf(Resx.ResourceStr.adddevice);
-                rtb_AddDFU.SelectionStart = index3;
+                rtb_AddDFU.Text = string.Format(Resx.ResourceStr.adddfu, Common.updateInfo.MouseDFUName);
+                rtb_AddDFU.SelectionStart = rtb_AddDFU.Text.IndexOf(Resx.ResourceStr.adddevice);
                 rtb_AddDFU.SelectionLength = Resx.ResourceStr.adddevice.Length;
                 rtb_AddDFU.SelectionFont = new Font(rtb_AddDFU.Font, FontStyle.Bold);
-                int index4 = rtb_AddDFU.Text.IndexOf(Common.updateInfo.MouseDFUNam);
-                rtb_AddDFU.SelectionStart = index4;
-                rtb_AddDFU.SelectionLength = Common.updateInfo.MouseDFUNam.Length;
+                rtb_AddDFU.SelectionStart = rtb_AddDFU.Text.IndexOf(Common.updateInfo.MouseDFUName);
+                rtb_AddDFU.SelectionLength = Common.updateInfo.MouseDFUName.Length;
                 rtb_AddDFU.SelectionFont = new Font(rtb_AddDFU.Font, FontStyle.Bold);
                 labelnewver.Location = new Point(labelnewver.Location.X, labelnewver.Location.Y + 85);
                 labelPromptMessage.Location = new Point(labelPromptMessage.Location.X, labelPromptMessage.Location.Y + 85);
@@ -107,14 +103,12 @@ namespace BLECustomerFWUNew
                     linkLabelBT.Text = Resx.ResourceStr.btsettinganddevices;
                     var index = Resx.ResourceStr.btsettinganddevices.IndexOf(Resx.ResourceStr.btsettinganddevicesstr);
                     linkLabelBT.LinkArea = new LinkArea(index, Resx.ResourceStr.btsettinganddevicesstr.Length);
-                    rtbremovemouse.Text = string.Format(Resx.ResourceStr.adddfuglitterwireless, Common.updateInfo.MouseDFUNam);
-                    int index1 = rtbremovemouse.Text.IndexOf(Resx.ResourceStr.addBTorotherdevice);
-                    rtbremovemouse.SelectionStart = index1;
+                    rtbremovemouse.Text = string.Format(Resx.ResourceStr.adddfuglitterwireless, Common.updateInfo.MouseDFUName);
+                    rtbremovemouse.SelectionStart = rtbremovemouse.Text.IndexOf(Resx.ResourceStr.addBTorotherdevice);
                     rtbremovemouse.SelectionLength = Resx.ResourceStr.addBTorotherdevice.Length;
                     rtbremovemouse.SelectionFont = new Font(rtbremovemouse.Font, FontStyle.Bold);
-                    int index2 = rtbremovemouse.Text.IndexOf(Common.updateInfo.MouseDFUNam);
-                    rtbremovemouse.SelectionStart = index2;
-                    rtbremovemouse.SelectionLength = Common.updateInfo.MouseDFUNam.Length;
+                    rtbremovemouse.SelectionStart = rtbremovemouse.Text.IndexOf(Common.updateInfo.MouseDFUName);
+                    rtbremovemouse.SelectionLength = Common.updateInfo.MouseDFUName.Length;
                     rtbremovemouse.SelectionFont = new Font(rtbremovemouse.Font, FontStyle.Bold);
                 }
                 else if (Common.updateInfo.GetDockPID() == "0F36")
@@ -128,10 +122,9 @@ namespace BLECustomerFWUNew
                     var index = Resx.ResourceStr.btsetting.IndexOf(Resx.ResourceStr.btsettingstr);
                     linkLabelBT.LinkArea = new LinkArea(index, Resx.ResourceStr.btsettingstr.Length);
                     // The trailing spaces are appended to the displayed text itself.
-                    rtbremovemouse.Text = string.Format(Resx.ResourceStr.adddfums, Common.updateInfo.MouseDFUNam)+ "                              ";
-                    int index1 = rtbremovemouse.Text.IndexOf(Common.updateInfo.MouseDFUNam);
-                    rtbremovemouse.SelectionStart = index1;
-                    rtbremovemouse.SelectionLength = Common.updateInfo.MouseDFUNam.Length;
+                    rtbremovemouse.Text = string.Format(Resx.ResourceStr.adddfums, Common.updateInfo.MouseDFUName)+ "                              ";
+                    rtbremovemouse.SelectionStart = rtbremovemouse.Text.IndexOf(Common.updateInfo.MouseDFUName);
+                    rtbremovemouse.SelectionLength = Common.updateInfo.MouseDFUName.Length;
                     rtbremovemouse.SelectionFont = new Font(rtbremovemouse.Font, FontStyle.Bold);
                     rtbremovemouse.SelectAll();
                 }
@@ -452,18 +445,18 @@ namespace BLECustomerFWUNew
                                         {
                                             try
                                             {
-                                                IReadOnlyList<GattCharacteristic> con = Common.DfuService.GetCharacteristics(Common.dfupktCharacteristicguid);
+                                                IReadOnlyList<GattCharacteristic> pktCharacteristics = Common.DfuService.GetCharacteristics(Common.dfupktCharacteristicguid);
                                                 {
-                                                    if (con.Count > 0)
+                                                    if (pktCharacteristics.Count > 0)
                                                     {
-                                                        Common.dfupktCharacteristic = con[0];
+                                                        Common.dfupktCharacteristic = pktCharacteristics[0];
                                                     }
                                                 }
-                                                IReadOnlyList<GattCharacteristic> con1 = Common.DfuService.GetCharacteristics(Common.dfuctlCharacteristicguid);
+                                                IReadOnlyList<GattCharacteristic> ctlCharacteristics = Common.DfuService.GetCharacteristics(Common.dfuctlCharacteristicguid);
                                                 {
-                                                    if (con1.Count > 0)
+                                                    if (ctlCharacteristics.Count > 0)
                                                     {
-                                                        Common.dfuctlCharacteristic = con1[0];
+                                                        Common.dfuctlCharacteristic = ctlCharacteristics[0];
                                                     }
                                                 }
                                                 // The device counts as connected only once
@@ -538,14 +531,12 @@ namespace BLECustomerFWUNew
                 var index = Resx.ResourceStr.btsettinganddevices.IndexOf(Resx.ResourceStr.btsettinganddevicesstr);
                 linkLabelBT.LinkArea = new LinkArea(index, Resx.ResourceStr.btsettinganddevicesstr.Length);
                 rtbremovemouse.Visible = true;
-                rtbremovemouse.Text = string.Format(Resx.ResourceStr.adddfuglitterwireless, Common.updateInfo.MouseDFUNam);
-                int index1 = rtbremovemouse.Text.IndexOf(Resx.ResourceStr.addBTorotherdevice);
-                rtbremovemouse.SelectionStart = index1;
+                rtbremovemouse.Text = string.Format(Resx.ResourceStr.adddfuglitterwireless, Common.updateInfo.MouseDFUName);
+                rtbremovemouse.SelectionStart = rtbremovemouse.Text.IndexOf(Resx.ResourceStr.addBTorotherdevice);
                 rtbremovemouse.SelectionLength = Resx.ResourceStr.addBTorotherdevice.Length;
                 rtbremovemouse.SelectionFont = new Font(rtbremovemouse.Font, FontStyle.Bold);
-                int index2 = rtbremovemouse.Text.IndexOf(Common.updateInfo.MouseDFUNam);
-                rtbremovemouse.SelectionStart = index2;
-                rtbremovemouse.SelectionLength = Common.updateInfo.MouseDFUNam.Length;
+                rtbremovemouse.SelectionStart = rtbremovemouse.Text.IndexOf(Common.updateInfo.MouseDFUName);
+                rtbremovemouse.SelectionLength = Common.updateInfo.MouseDFUName.Length;
                 rtbremovemouse.SelectionFont = new Font(rtbremovemouse.Font, FontStyle.Bold);
                 labelPromptMessage.Visible = false;
                 SetMyButtonTxt(buttonNext, Resx.ResourceStr.next, Resources.button_update_normal);
@@ -734,18 +725,18 @@ namespace BLECustomerFWUNew
                                         {
                                             try
                                             {
-                                                IReadOnlyList<GattCharacteristic> con = Common.Service.GetCharacteristics(Common.razerwrCharacteristicguid);
+                                                IReadOnlyList<GattCharacteristic> wrCharacteristics = Common.Service.GetCharacteristics(Common.razerwrCharacteristicguid);
                                                 {
-                                                    if (con.Count > 0)
+                                                    if (wrCharacteristics.Count > 0)
                                                     {
-                                                        Common.wrCharacteristic = con[0];
+                                                        Common.wrCharacteristic = wrCharacteristics[0];
                                                     }
                                                 }
-                                                IReadOnlyList<GattCharacteristic> con1 = Common.Service.GetCharacteristics(Common.razerrdCharacteristicguid);
+                                                IReadOnlyList<GattCharacteristic> rdCharacteristics = Common.Service.GetCharacteristics(Common.razerrdCharacteristicguid);
                                                 {
-                                                    if (con1.Count > 0)
+                                                    if (rdCharacteristics.Count > 0)
                                                     {
-                                                        Common.rdCharacteristic = con1[0];
+                                                        Common.rdCharacteristic = rdCharacteristics[0];
                                                         Common.rdCharacteristic.ValueChanged += RdCharacteristic_ValueChanged;
                                                     }
                                                 }

@@ -446,11 +446,11 @@ namespace BLECustomerFWUNew
                                     {
                                         // Start command bytes sent with response; the write status
                                         // is not checked before Next is enabled.
-                                        Windows.Storage.Streams.DataWriter dr = new Windows.Storage.Streams.DataWriter();
-                                        byte[] test = { 0x00, 0x00, 0x00, 0x00, 0x00, 0x81, 0x00, 0x00 };
+                                        DataWriter writer = new DataWriter();
+                                        byte[] frame = { 0x00, 0x00, 0x00, 0x00, 0x00, 0x81, 0x00, 0x00 };
 
-                                        dr.WriteBytes(test);
-                                        await Common.wrCharacteristic.WriteValueAsync(dr.DetachBuffer(), Windows.Devices.Bluetooth.GenericAttributeProfile.GattWriteOption.WriteWithResponse);
+                                        writer.WriteBytes(frame);
+                                        await Common.wrCharacteristic.WriteValueAsync(writer.DetachBuffer(), Windows.Devices.Bluetooth.GenericAttributeProfile.GattWriteOption.WriteWithResponse);
                                         // Called from a non-UI thread, so EnableMyButton marshals
                                         // to the UI thread, where the image is swapped too.
                                         this.EnableMyButton(this.buttonNext, true, Properties.Resources.button_update_normal);

@@ -263,8 +263,7 @@ namespace BLECustomerFWUNew
                 if (synapseinstallpath != "" )
                 {
                     Process pr = new Process();
-                    ProcessStartInfo excuter = new ProcessStartInfo(synapseinstallpath);
-                    pr.StartInfo = excuter;
+                    pr.StartInfo = new ProcessStartInfo(synapseinstallpath);
                     // UseShellExecute = false means the registry value must be a path to an
                     // executable, not a document or a URL.
                     pr.StartInfo.UseShellExecute = false;

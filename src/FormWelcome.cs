@@ -227,8 +227,8 @@ namespace BLECustomerFWUNew
                 // The link covers only the windowsettingstr part of the message. If a translation
                 // does not contain that substring, IndexOf returns -1, so the two resource strings
                 // must stay consistent in every language.
-                int num = BLECustomerFWUNew.Resx.ResourceStr.enableBTconnectivity.IndexOf(BLECustomerFWUNew.Resx.ResourceStr.windowsettingstr);
-                this.linkLabelNote1.LinkArea = new LinkArea(num, BLECustomerFWUNew.Resx.ResourceStr.windowsettingstr.Length);
+                int index = BLECustomerFWUNew.Resx.ResourceStr.enableBTconnectivity.IndexOf(BLECustomerFWUNew.Resx.ResourceStr.windowsettingstr);
+                this.linkLabelNote1.LinkArea = new LinkArea(index, BLECustomerFWUNew.Resx.ResourceStr.windowsettingstr.Length);
                 this.linkLabelNote1.ForeColor = Color.White;
                 this.labelPleaseNote.Visible = false;
             }
@@ -239,8 +239,8 @@ namespace BLECustomerFWUNew
                 this.linkLabelNote1.Text = BLECustomerFWUNew.Resx.ResourceStr.enableBT2;
                 // Same rule as above: enableBT2 must contain btsettinganddevicesstr for the link
                 // to land on the right words.
-                int num = BLECustomerFWUNew.Resx.ResourceStr.enableBT2.IndexOf(BLECustomerFWUNew.Resx.ResourceStr.btsettinganddevicesstr);
-                linkLabelNote1.LinkArea = new LinkArea(num, BLECustomerFWUNew.Resx.ResourceStr.btsettinganddevicesstr.Length);
+                int index = BLECustomerFWUNew.Resx.ResourceStr.enableBT2.IndexOf(BLECustomerFWUNew.Resx.ResourceStr.btsettinganddevicesstr);
+                linkLabelNote1.LinkArea = new LinkArea(index, BLECustomerFWUNew.Resx.ResourceStr.btsettinganddevicesstr.Length);
                 linkLabelNote1.ForeColor = Color.White;
             }
             else
@@ -249,8 +249,8 @@ namespace BLECustomerFWUNew
                 this.labelPleaseNote.ForeColor = Color.Red;
                 this.linkLabelNote1.Text = BLECustomerFWUNew.Resx.ResourceStr.enableBT1;
                 // Same rule as above: enableBT1 must contain windowsettingstr in every language.
-                int num = BLECustomerFWUNew.Resx.ResourceStr.enableBT1.IndexOf(BLECustomerFWUNew.Resx.ResourceStr.windowsettingstr);
-                linkLabelNote1.LinkArea = new LinkArea(num, BLECustomerFWUNew.Resx.ResourceStr.windowsettingstr.Length);
+                int index = BLECustomerFWUNew.Resx.ResourceStr.enableBT1.IndexOf(BLECustomerFWUNew.Resx.ResourceStr.windowsettingstr);
+                linkLabelNote1.LinkArea = new LinkArea(index, BLECustomerFWUNew.Resx.ResourceStr.windowsettingstr.Length);
                 linkLabelNote1.ForeColor = Color.White;
             }
             labelNote2.Visible = false;
@@ -587,9 +587,8 @@ namespace BLECustomerFWUNew
 
         private void myButton1_Click(object sender, EventArgs e)
         {
-            LocalizeT.CLocalize l3 = CLocalize.getInstance();
-            System.Threading.Thread thrach = Thread.CurrentThread;
-            thrach.CurrentUICulture = new CultureInfo("fr-FR");
+            CLocalize.getInstance();
+            Thread.CurrentThread.CurrentUICulture = new CultureInfo("fr-FR");
         }
 
         protected override void Dispose(bool disposing)

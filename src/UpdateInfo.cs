@@ -18,7 +18,7 @@ namespace BLECustomerFWUNew
         /// <summary>
         /// The Bluetooth name the device shows in update mode.
         /// </summary>
-        public string MouseDFUNam;
+        public string MouseDFUName;
 
         /// <summary>
         /// The name of the firmware pair (MouseDFUName2.dat and .bin) in the program's folder.
@@ -35,7 +35,7 @@ namespace BLECustomerFWUNew
             dockPID = settings["DockPID"].ToUpper();
             mousePID = settings["MousePID"].ToUpper();
             mouseVID = settings["MouseVID"].ToUpper();
-            MouseDFUNam = settings["MouseDFUName"];
+            MouseDFUName = settings["MouseDFUName"];
             MouseDFUName2 = settings["MouseDFUName2"];
         }
 
