@@ -180,12 +180,12 @@ namespace BLECustomerFWUNew
         /// Invoke helpers. The value of curcmd decides how each reply is read. A short or malformed
         /// reply throws and is swallowed, so no state changes.
         /// </summary>
-        private void RdCharacteristic_ValueChanged(Windows.Devices.Bluetooth.GenericAttributeProfile.GattCharacteristic sender, Windows.Devices.Bluetooth.GenericAttributeProfile.GattValueChangedEventArgs args)
+        private void RdCharacteristic_ValueChanged(GattCharacteristic sender, GattValueChangedEventArgs args)
         {
             var locale = CLocalize.getInstance();
             Thread.CurrentThread.CurrentUICulture = locale.getCulture();
             byte[] input;
-            Windows.Security.Cryptography.CryptographicBuffer.CopyToByteArray(args.CharacteristicValue, out input);
+            CryptographicBuffer.CopyToByteArray(args.CharacteristicValue, out input);
             if (curcmd == FWCMD.GET_FWVER)
             {
                 try
@@ -433,7 +433,7 @@ namespace BLECustomerFWUNew
                                 // in the device id are taken as the device address in hex. A
                                 // device whose id lacks that layout throws here, and the outer
                                 // catch retries on the next pass.
-                                index = id.IndexOf('#', id.IndexOf("{0000fe59-0000-1000-8000-00805f9b34fb}")) - 12;
+                                index = id.IndexOf('#', id.IndexOf(Common.dfumadisonserviceguid.ToString("B"))) - 12;
                                 {
                                     // Only the device whose address equals the stored update-mode
                                     // address is accepted, so other devices advertising the same

@@ -245,7 +245,6 @@ namespace BLECustomerFWUNew
                 this.labelswitchtobt.Text = ResourceStr.switchslideretobt;
                 this.rtbenterpairingmode.Visible = false;
                 this.labelenterpairingmode.Visible = true;
-                this.labelenterpairingmode.Visible = true;
                 this.labelenterpairingmode.ForeColor = Color.White;
                 this.labelenterpairingmode.Text = ResourceStr.enteralmapairingmode;
                 this.rtbselectdevice.Visible = true;
@@ -373,7 +372,7 @@ namespace BLECustomerFWUNew
             {
                 // 0x45 is passed as the scan code with the extended-key flag; the key-up event
                 // must follow or the key stays logically down.
-                keybd_event(vk_caps, 0x45, KEYEVENTF_EXTENDEDKEY | 0, UIntPtr.Zero);
+                keybd_event(vk_caps, 0x45, KEYEVENTF_EXTENDEDKEY, UIntPtr.Zero);
                 keybd_event(vk_caps, 0x45, KEYEVENTF_EXTENDEDKEY | KEYEVENTF_KEYUP, UIntPtr.Zero);
             }
         }
@@ -496,7 +495,6 @@ namespace BLECustomerFWUNew
                 }
                 devices = null;
                 System.Threading.Thread.Sleep(100);
-                devices = null;
             }
         }
 

@@ -353,7 +353,7 @@ namespace BLECustomerFWUNew
         {
             // The buffer is filled with 0xFF, whatever its length.
             for (int i = 0; i < data.GetLength(0); i++)
-                data[i] = (byte)0xFF;
+                data[i] = 0xFF;
 
         }
         private void backgroundWorkerCheckDfu_DoWork(object sender, DoWorkEventArgs e)
@@ -487,8 +487,6 @@ namespace BLECustomerFWUNew
 
             DataWriter datawriter = new DataWriter();
             byte[] data = new byte[6] { 0x01, 0x01, 0x00, 0x00, 0x00, 0x00 };
-            data[0] = 0x01;
-            data[1] = 0x01;
 
             int curpktlen = 0;
 
@@ -498,7 +496,7 @@ namespace BLECustomerFWUNew
 
                 // The last packet carries what is left of the init packet. For example, 300 bytes
                 // with initpktmax 256 gives 44 for the last packet, and 512 bytes gives 256.
-                curpktlen = (int)(Common.GetInitPKTLen() - curpktno * (long)initpktmax);
+                curpktlen = (int)(Common.GetInitPKTLen() - curpktno * initpktmax);
 
             }
             else
@@ -734,7 +732,7 @@ namespace BLECustomerFWUNew
 
                 // This is the same rule as for the init packet, applied to the firmware length and
                 // fwdatamax.
-                curpktlen = (int)(Common.GetFWLen() - curpktno * (long)fwdatamax);
+                curpktlen = (int)(Common.GetFWLen() - curpktno * fwdatamax);
 
             }
             else
@@ -1098,14 +1096,6 @@ namespace BLECustomerFWUNew
                             curcmd = FWCMD.GET_FWVER;
                             DataWriter datawriter = new DataWriter();
                             byte[] data = new byte[8] { 0x00, 0x00, 0x00, 0x00, 0x00, 0x81, 0x00, 0x00 };
-                            data[0] = 0x00;
-                            data[1] = 0x00;
-                            data[2] = 0x00;
-                            data[3] = 0x00;
-                            data[4] = 0x00;
-                            data[5] = 0x81;
-                            data[6] = 0x00;
-                            data[7] = 0x00;
                             datawriter.WriteBytes(data);
 
                             if (await Common.wrCharacteristic.WriteValueAsync(datawriter.DetachBuffer()) == GattCommunicationStatus.Success)
@@ -1395,7 +1385,7 @@ namespace BLECustomerFWUNew
                     break;
                 case 0x01:
                     // Create: the object's bytes follow, then the checksum request.
-                    int objlen = (int)Math.Min(max, len - curpktno * (long)max);
+                    int objlen = (int)Math.Min(max, len - curpktno * max);
                     if (initpkt)
                         backgroundWorkerinitpktdatasend.RunWorkerAsync(objlen);
                     else
@@ -1405,7 +1395,7 @@ namespace BLECustomerFWUNew
                     // Checksum: offset and CRC of all bytes of this type the device received.
                     offset = BitConverter.ToUInt32(rsp, 3);
                     uint crc = BitConverter.ToUInt32(rsp, 7);
-                    if (offset != Math.Min(curpktno * (long)max, len) || crc != (initpkt ? initpktcrc : Fwdatacrc).CRC)
+                    if (offset != Math.Min(curpktno * max, len) || crc != (initpkt ? initpktcrc : Fwdatacrc).CRC)
                     {
                         MouseFail();
                         return;
