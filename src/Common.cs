@@ -157,7 +157,7 @@ namespace BLECustomerFWUNew
             }
         }
 
-        public static void ResotreSleep()
+        public static void RestoreSleep()
         {
             PreventSleep(false);
         }

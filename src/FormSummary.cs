@@ -36,7 +36,7 @@ namespace BLECustomerFWUNew
 
             // The sleep state is restored as soon as the page loads, whichever way the user
             // leaves.
-            Common.ResotreSleep();
+            Common.RestoreSleep();
 
             if (Common.fordummy == true)
                 labelHeader.Text = (string.Format(ResourceStr.Title.ToUpper(), (Common.updateInfo.GetProductName() + "(DUMMY)").ToUpper()));
@@ -192,7 +192,7 @@ namespace BLECustomerFWUNew
             BackgroundImage = Properties.Resources.button_update_click;
             
             // Sleep is restored again just before exit, on top of the restore done in Load.
-            Common.ResotreSleep();
+            Common.RestoreSleep();
             Application.Exit();
         }
         /// <summary>

@@ -514,7 +514,7 @@ namespace BLECustomerFWUNew
         private void buttonCancel_Click(object sender, EventArgs e)
         {
             buttonCancel.BackgroundImage = BLECustomerFWUNew.Properties.Resources.button_cancel_clicked;
-            Common.ResotreSleep();
+            Common.RestoreSleep();
             Application.Exit();
         }
 

@@ -310,10 +310,9 @@ namespace BLECustomerFWUNew
         try
         {
 
-            GattCharacteristic mt = Common.dfuctlCharacteristic;
             // The handler is attached before notifications are enabled so that no early reply is
             // missed.
-            mt.ValueChanged += DfuctlCharacteristic_ValueChanged;
+            Common.dfuctlCharacteristic.ValueChanged += DfuctlCharacteristic_ValueChanged;
 
            // The descriptor is written as None, then after one second as Notify, so the
            // subscription is set up fresh before the first control write.

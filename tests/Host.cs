@@ -232,7 +232,7 @@ namespace BLECustomerFWUNew.Tests
             Common.DfuService?.Dispose();
             Common.Service = Common.DfuService = null;
             Common.wrCharacteristic = Common.rdCharacteristic = Common.dfuctlCharacteristic = Common.dfupktCharacteristic = null;
-            Common.ResotreSleep();
+            Common.RestoreSleep();
         }
     }
 }
